@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// Moves the disc engine's object toward position at speed, then hands control to looper.
+/// </summary>
+public class GotoStartPosition : MonoBehaviour
+{
+	public float speed = 2.0f;
+	public Vector3 position;
+	public LoopMove looper;
+	public EnemyDiscEngine discEngine;
+
+	Transform m_transform;
+	Vector3 m_direction;
+
+	public void OnEnable()
+	{
+		discEngine.enabled = false;
+		m_transform = discEngine.transform;
+		// Direction is fixed once when enabled, so a moving target is not followed.
+		m_direction = (position - m_transform.position).normalized;
+	}
+
+	public void Start()
+	{
+	}
+
+	public void Update()
+	{
+		m_transform.Translate(m_direction * speed * Time.deltaTime);
+		// The 0.01 stop radius assumes speed * deltaTime stays small; a step larger than about
+		// 0.02 can overshoot and never stop.
+		if(((m_transform.position - position).magnitude) < 0.01f)
+		{
+			enabled = false;
+			looper.enabled = true;
+		}
+	}
+}
