@@ -1,0 +1,47 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The host's part for the tests: each test starts from an empty scene and makes the objects a
+/// scene file would hold.
+/// </summary>
+public abstract class SceneTest
+{
+	protected SceneTest() { Host.Reset(); }
+
+	protected static GameObject Make(string name, params Type[] components) { return new GameObject(name, components); }
+
+	protected static GameObject Child(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	protected static GameObject Box(string name, Vector3 position, Vector3 size, string tag = "Untagged", params Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		go.tag = tag;
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>().size = size;
+		return go;
+	}
+
+	/// <summary>A main camera at z = -10 looking along +z, so the plane z = 0 fills the screen.</summary>
+	protected static GameObject MainCamera()
+	{
+		GameObject go = Make("Main Camera", typeof(Camera), typeof(Animation));
+		go.tag = "MainCamera";
+		go.transform.position = new Vector3(0, 0, -10);
+		return go;
+	}
+
+	protected static void ClickAt(Vector3 world, int button = 0)
+	{
+		Vector3 p = Host.ScreenOf(world);
+		Host.Click(p.x, p.y, button);
+	}
+}
