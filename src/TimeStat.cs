@@ -11,8 +11,9 @@ public class TimeStat : GuiRoot
     public static LevelNumber GetLevelNumber(string levelName)
     {
         // Expects names like "level2_3": text after "level" is split on '_' into world and level
-        // numbers. A name without "level" or '_' throws here rather than returning null.
+        // numbers. A name without "level" or '_' gives null.
         string[] numbers = Regex.Split(levelName, "level");
+        if (numbers.Length < 2 || !numbers[1].Contains("_")) return null;
         string[] letters = numbers[1].Split('_');
         int w = 0;
         int l = 0;
