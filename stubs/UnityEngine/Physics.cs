@@ -42,6 +42,7 @@ namespace UnityEngine
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
+			if (isKinematic) return;
 			if (mode == ForceMode.Force || mode == ForceMode.Impulse) force = force / mass;
 			if (mode == ForceMode.Force || mode == ForceMode.Acceleration) force = force * Time.fixedDeltaTime;
 			velocity = m_velocity + force;
@@ -73,6 +74,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Keeps its body at the offset from the connected body that it had when joined.</summary>
+	[RequireComponent(typeof(Rigidbody))]
 	public class FixedJoint : Component
 	{
 		Rigidbody m_connected;

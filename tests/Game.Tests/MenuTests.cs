@@ -374,12 +374,6 @@ public class MenuTests : SceneTest
 		Assert.Same(textures[2], guy.mat.mainTexture);
 	}
 
-	static void MouseDownAt(Vector3 world)
-	{
-		Vector3 p = Host.ScreenOf(world);
-		Host.MouseDown(p.x, p.y);
-	}
-
 	[Fact]
 	public void TimedSceneChangeLoadsAfterItsTime()
 	{

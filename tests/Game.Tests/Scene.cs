@@ -39,6 +39,26 @@ public abstract class SceneTest
 		return go;
 	}
 
+	/// <summary>Loads level1_1 as the example makes it and gives its guy.</summary>
+	protected static Guy LoadLevel()
+	{
+		Host.SceneNames(Level.SCENE_NAMES);
+		Host.Scene("level1_1", Level.Build);
+		Host.Load("level1_1");
+		return GameObject.FindWithTag(Tags.guy).GetComponent<Guy>();
+	}
+
+	protected static GuyConfigGUI Config { get { return GameObject.FindWithTag(Tags.guy_config).GetComponent<GuyConfigGUI>(); } }
+
+	/// <summary>A point on the level's canvas, behind the level plane.</summary>
+	protected static Vector3 OnCanvas(float x, float y) { return new Vector3(x, y, 1.45f); }
+
+	protected static void MouseDownAt(Vector3 world)
+	{
+		Vector3 p = Host.ScreenOf(world);
+		Host.MouseDown(p.x, p.y);
+	}
+
 	protected static void ClickAt(Vector3 world, int button = 0)
 	{
 		Vector3 p = Host.ScreenOf(world);
