@@ -37,6 +37,14 @@ public static class Level
 	/// <summary>A template holding only an effect, for Instantiate.</summary>
 	static GameObject Effect(string name, params Type[] components) { return Host.Prefab(new GameObject(name, components)); }
 
+	/// <summary>The engine's part when the guy's collider meets the exit trigger: both are told.</summary>
+	public static void ReachExit()
+	{
+		GameObject guy = GameObject.FindWithTag(Tags.guy), exit = GameObject.FindWithTag(Tags.finish_level);
+		guy.SendMessage("OnTriggerEnter", exit.collider);
+		exit.SendMessage("OnTriggerEnter", guy.collider);
+	}
+
 	public static void Build()
 	{
 		GameObject camera = Make("Main Camera", "MainCamera", new Vector3(0, 0, -10), typeof(Camera), typeof(Animation));
@@ -69,7 +77,9 @@ public static class Level
 		pause.positionButton = new Rect(740, 10, 50, 50);
 		pause.positionScreen = new Rect(0, 0, 800, 480);
 		pause.positionResume = new Rect(350, 200, 100, 60);
-		pause.imageButton = pause.imageScreen = pause.imageResume = Blank();
+		pause.imageButton = Blank();
+		pause.imageScreen = Blank();
+		pause.imageResume = Blank();
 
 		GuiJumpButton zoom = Make("zoom button", "Untagged", Vector3.zero, typeof(GuiJumpButton)).GetComponent<GuiJumpButton>();
 		zoom.positionButton = new Rect(740, 70, 50, 50);
@@ -83,7 +93,10 @@ public static class Level
 		hud.counterHideRect = new Rect(10, 10, 80, 40);
 		hud.energyPointRect = new Rect(100, 10, 200, 40);
 		hud.energy = new Rect(0, 0, 40, 40);
-		hud.bgImage = hud.licznik = hud.counterHide = hud.energyPoint = Blank();
+		hud.bgImage = Blank();
+		hud.licznik = Blank();
+		hud.counterHide = Blank();
+		hud.energyPoint = Blank();
 		GuyConfigGUI guyConfig = config.AddComponent<GuyConfigGUI>();
 		hud.guyConfig = guyConfig;
 		guyConfig.gameGui = hud;
@@ -107,7 +120,8 @@ public static class Level
 		FadeInOut fade = Make("fade", Tags.fade, Vector3.zero, typeof(Animation), typeof(FadeInOut)).GetComponent<FadeInOut>();
 		fade.rc1 = new Rect(0, 0, 800, 240);
 		fade.rc2 = new Rect(0, 240, 800, 240);
-		fade.img1 = fade.img2 = Blank();
+		fade.img1 = Blank();
+		fade.img2 = Blank();
 		fade.ain = new AnimationClip { name = "fade_in" };
 		fade.aout = new AnimationClip { name = "fade_out" };
 
@@ -119,7 +133,9 @@ public static class Level
 		clear.rButtonM = new Rect(180, 380, 120, 60);
 		clear.rButtonR = new Rect(340, 380, 120, 60);
 		clear.rButton = new Rect(500, 380, 120, 60);
-		clear.igBg = clear.ig1 = clear.ig2 = clear.ig3 = clear.igAOn = clear.igAOff = Blank();
+		clear.igAOn = Blank();
+		clear.igAOff = Blank();
+		clear.igBg = clear.ig1 = clear.ig2 = clear.ig3 = Blank();
 		clear.igButton = clear.igButtonR = clear.igButtonM = Blank();
 	}
 
