@@ -154,9 +154,10 @@ public static class Level
 		GameObject jumper = Child(guy, "guy_jumper", Vector3.zero, typeof(GuyJumper));
 		jumper.GetComponent<GuyJumper>().jumpView = Effect("jump view");
 		GameObject joy = Child(guy, "jump joy", Vector3.zero, typeof(BoxCollider));
-		joy.tag = Tags.guy;
 		joy.collider.isTrigger = true;
-		joy.GetComponent<BoxCollider>().size = new Vector3(1.2f, 1.2f, 1.2f);
+		// Inside the guy's own box in the level plane, in front of it toward the camera: clicks hit
+		// it, rays in the plane hit the guy.
+		joy.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 1.2f);
 		GameObject area = Child(guy, "fx_beam_area", Vector3.zero, typeof(Animation));
 		Child(area, "noray_far", Vector3.zero).SetActive(false);
 		area.AddComponent<GuyBeam>();

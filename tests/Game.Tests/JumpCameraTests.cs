@@ -3,17 +3,6 @@ using Xunit;
 
 public class JumpCameraTests : SceneTest
 {
-	/// <summary>The level with no start beam and no gravity, so the guy stays where he is put.</summary>
-	static Guy FloatingGuy(Vector3 position)
-	{
-		Guy guy = LoadLevel();
-		Config.startBeamLeft = Vector3.zero;
-		Physics.gravity = Vector3.zero;
-		guy.transform.position = position;
-		Host.Frame();
-		return guy;
-	}
-
 	static void RightRelease()
 	{
 		Host.MouseUp(400, 240, 1);

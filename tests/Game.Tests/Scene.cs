@@ -48,6 +48,17 @@ public abstract class SceneTest
 		return GameObject.FindWithTag(Tags.guy).GetComponent<Guy>();
 	}
 
+	/// <summary>The level with no start beam and no gravity, so the guy stays where he is put.</summary>
+	protected static Guy FloatingGuy(Vector3 position)
+	{
+		Guy guy = LoadLevel();
+		Config.startBeamLeft = Vector3.zero;
+		Physics.gravity = Vector3.zero;
+		guy.transform.position = position;
+		Host.Frame();
+		return guy;
+	}
+
 	protected static GuyConfigGUI Config { get { return GameObject.FindWithTag(Tags.guy_config).GetComponent<GuyConfigGUI>(); } }
 
 	/// <summary>A point on the level's canvas, behind the level plane.</summary>
