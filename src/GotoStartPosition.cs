@@ -28,10 +28,10 @@ public class GotoStartPosition : MonoBehaviour
 	public void Update()
 	{
 		m_transform.Translate(m_direction * speed * Time.deltaTime);
-		// The 0.01 stop radius assumes speed * deltaTime stays small; a step larger than about
-		// 0.02 can overshoot and never stop.
-		if(((m_transform.position - position).magnitude) < 0.01f)
+		// Stops once a step reaches or passes position, and lands on it.
+		if(Vector3.Dot(position - m_transform.position, m_direction) < 0.01f)
 		{
+			m_transform.position = position;
 			enabled = false;
 			looper.enabled = true;
 		}
