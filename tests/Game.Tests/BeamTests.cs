@@ -17,7 +17,7 @@ public class BeamTests : SceneTest
 		Guy guy = LoadLevel();
 		Config.maxLinesCount = 3;
 		Host.Run(1);
-		Assert.Equal(1, guy.CatchPoints.Count);
+		Assert.Single(guy.CatchPoints);
 		Assert.Equal(3, Config.maxLinesCount);
 		Assert.Same(guy.CatchPoints.First.Value.transform, Hand(guy, 1).beam);
 
@@ -42,7 +42,7 @@ public class BeamTests : SceneTest
 		Host.Run(1);
 		GameObject noRay = guy.transform.FindChild("fx_beam_area").FindChild("noray_far").gameObject;
 		ClickAt(OnCanvas(5, 0));
-		Assert.Equal(1, guy.CatchPoints.Count);
+		Assert.Single(guy.CatchPoints);
 		Assert.True(noRay.activeSelf);
 		Host.Run(0.5f);
 		Assert.False(noRay.activeSelf);
@@ -51,12 +51,12 @@ public class BeamTests : SceneTest
 		{
 			GameObject barrier = Level.Wall("barrier", tag, new Vector3(3, 0, 0), new Vector3(0.5f, 4, 2));
 			ClickAt(OnCanvas(5, 0));
-			Assert.Equal(1, guy.CatchPoints.Count);
+			Assert.Single(guy.CatchPoints);
 			Object.DestroyImmediate(barrier);
 		}
 
 		Host.Click(765, 385);
-		Assert.Equal(1, guy.CatchPoints.Count);
+		Assert.Single(guy.CatchPoints);
 		Assert.Equal(10, Config.maxLinesCount);
 	}
 
@@ -68,7 +68,7 @@ public class BeamTests : SceneTest
 		Config.maxLinesCount = 1;
 		Host.Frame();
 		ClickAt(OnCanvas(5, 0));
-		Assert.Equal(1, guy.CatchPoints.Count);
+		Assert.Single(guy.CatchPoints);
 		Assert.Equal(0, Config.maxLinesCount);
 		Host.Run(1);
 		Transform area = guy.transform.FindChild("fx_beam_area");
@@ -76,7 +76,7 @@ public class BeamTests : SceneTest
 		Assert.Contains(Host.drawn, d => d.image == Config.gameGui.counterHide && d.color.a > 0.9f);
 
 		ClickAt(OnCanvas(-5, 0));
-		Assert.Equal(1, guy.CatchPoints.Count);
+		Assert.Single(guy.CatchPoints);
 		Assert.True(Hand(guy, 2).IsStillSparks);
 
 		Config.AddLinesCount(2);

@@ -119,7 +119,7 @@ public class LevelTests : SceneTest
 		trigger.SendMessage("OnTriggerEnter", guy.collider);
 		Host.Frame();
 		Assert.True(guy == null);
-		Assert.Single(Object.FindObjectsOfType(typeof(Transform)).Where(t => t.name == "pit particles"));
+		Assert.Single(Object.FindObjectsOfType(typeof(Transform)), t => t.name == "pit particles");
 		Config.nextLevelName = "level1_2";
 		Host.Run(2.6f);
 		Assert.Equal("level1_1", Config.nextLevelName);
