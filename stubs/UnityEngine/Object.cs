@@ -39,7 +39,6 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static Object Instantiate(Object original) { return Copier.Copy((GameObject)original); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Copier.Copy((GameObject)original, position, rotation);
@@ -75,7 +74,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
