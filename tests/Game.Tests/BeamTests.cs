@@ -190,9 +190,7 @@ public class BeamTests : SceneTest
 	[Fact]
 	public void BeamOnAMovingBoxJoinsAndTugsIt()
 	{
-		Guy guy = LoadLevel();
-		Config.startBeamLeft = Vector3.zero;
-		Physics.gravity = Vector3.zero;
+		Guy guy = FloatingGuy(Vector3.zero);
 		GameObject box = Level.Wall("box", Tags.moving_physic_obj, new Vector3(4, 2.7f, 0), Vector3.one);
 		box.AddComponent<Rigidbody>();
 		Host.Frame();

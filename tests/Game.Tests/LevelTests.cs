@@ -51,10 +51,7 @@ public class LevelTests : SceneTest
 	[Fact]
 	public void HitsCostEnergyAndKnockTheGuyAway()
 	{
-		Guy guy = LoadLevel();
-		Config.startBeamLeft = Vector3.zero;
-		Physics.gravity = Vector3.zero;
-		Host.Frame();
+		Guy guy = FloatingGuy(Vector3.zero);
 		Assert.Equal(4, Host.drawn.Count(d => d.image == Config.gameGui.energyPoint));
 
 		Collide(guy.gameObject, Level.Wall("yellow", Tags.yello_wall, new Vector3(-1, 0, 0), Vector3.one), new Vector3(-0.5f, 0, 0));
@@ -92,10 +89,7 @@ public class LevelTests : SceneTest
 	[Fact]
 	public void EnergyPickupDriftsToTheGuyAndAddsUpToFour()
 	{
-		Guy guy = LoadLevel();
-		Config.startBeamLeft = Vector3.zero;
-		Physics.gravity = Vector3.zero;
-		guy.transform.position = new Vector3(-3, -4, 0);
+		Guy guy = FloatingGuy(new Vector3(-3, -4, 0));
 		EnergyUp pickup = Object.FindObjectOfType(typeof(EnergyUp)) as EnergyUp;
 		pickup.energyCount = 3;
 		Hits.energy = 2;
