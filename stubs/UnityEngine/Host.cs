@@ -210,7 +210,7 @@ namespace UnityEngine
 	/// into the copied hierarchy point at the copies, other fields start fresh.</summary>
 	internal static class Copier
 	{
-		static readonly string[] s_engineOnly = { "m_gameObject", "m_parent", "m_children", "m_awake", "m_on", "m_started", "destroyed", "m_components", "m_prefab", "m_keep" };
+		static readonly string[] s_engineOnly = { "m_gameObject", "m_parent", "m_children", "m_awake", "m_on", "m_started", "destroyed" };
 
 		internal static GameObject Copy(GameObject original, Vector3? position = null, Quaternion? rotation = null)
 		{
