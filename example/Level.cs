@@ -137,6 +137,10 @@ public static class Level
 		clear.igAOff = Blank();
 		clear.igBg = clear.ig1 = clear.ig2 = clear.ig3 = Blank();
 		clear.igButton = clear.igButtonR = clear.igButtonM = Blank();
+		// The clear screen's animation raises these fades; the stand-in plays no clips, so they
+		// stand at their end value.
+		clear.dBg = clear.d1 = clear.d2 = clear.dA = clear.d3 = clear.dTxt1 = clear.dTxt2 = clear.dClassTxt = 1;
+		clear.dButton = clear.dButtonR = clear.dButtonM = 1;
 	}
 
 	static GameObject BuildGuy(CameraShake shake)
@@ -164,6 +168,9 @@ public static class Level
 
 		GameObject catchPoint = Effect("catch point", typeof(LineRenderer), typeof(CatchPoint));
 		catchPoint.tag = Tags.catch_point;
+		BoxCollider catchCollider = catchPoint.AddComponent<BoxCollider>();
+		catchCollider.size = Vector3.one * (2 * CatchPoint.COLLID_R);
+		catchCollider.isTrigger = true;
 		CatchPoint cp = catchPoint.GetComponent<CatchPoint>();
 		cp.fx_sharks = Effect("sparks");
 		GameObject broken = Effect("line broken", typeof(LineRenderer), typeof(LineBroken));

@@ -56,7 +56,7 @@ public class ButtonTextureChange : MonoBehaviour
 				RaycastHit hit;
 				if (Physics.Raycast (ray.origin, ray.direction * ButtonSimple.RAY_DISTANCE, out hit) && hit.collider == collider) {
 					//audio clip
-					if (audio) {
+					if (audio && SoundCheck.Enabled) {
 						audio.volume = SoundCheck.Volume;
 						audio.Play ();
 					}

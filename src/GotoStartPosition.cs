@@ -27,7 +27,7 @@ public class GotoStartPosition : MonoBehaviour
 
 	public void Update()
 	{
-		m_transform.Translate(m_direction * speed * Time.deltaTime);
+		m_transform.Translate(m_direction * speed * Time.deltaTime, Space.World);
 		// Stops once a step reaches or passes position, and lands on it.
 		if(Vector3.Dot(position - m_transform.position, m_direction) < 0.01f)
 		{

@@ -53,8 +53,7 @@ public class fx_splineMove : MonoBehaviour {
         Vector3 err = paths[indexA] - tme.position;
 		
 		float lenerr = err.magnitude;
-		// A waypoint counts as reached within 0.05 units, so a step of timeRun*deltaTime larger
-		// than that can overshoot and oscillate.
+		// A waypoint counts as reached within 0.05 units; the last step toward it lands on it.
 		if (lenerr < .05f)
 		{
 			if (moveType == MoveType.pingPong)
@@ -90,6 +89,6 @@ public class fx_splineMove : MonoBehaviour {
 				}
 			}
 		}
-        rme.MovePosition(rme.position + (err.normalized * (timeRun * Time.deltaTime)));
+        rme.MovePosition(rme.position + (err.normalized * Mathf.Min(timeRun * Time.deltaTime, lenerr)));
 	}
 }

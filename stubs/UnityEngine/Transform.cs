@@ -64,6 +64,7 @@ namespace UnityEngine
 			if (relativeTo == Space.World) rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 			else localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 		}
-		public void Translate(Vector3 translation) { position = position + rotation * translation; }
+		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+		public void Translate(Vector3 translation, Space relativeTo) { position = position + (relativeTo == Space.World ? translation : rotation * translation); }
 	}
 }

@@ -144,6 +144,13 @@ public class BeamTests : SceneTest
 		Host.Run(3);
 		Assert.Equal(-0.1f, guy.transform.position.y, 1);
 		CatchPoint cp = guy.CatchPoints.First.Value;
+		// Closer to the anchor than 0.9 of the rope: the check meets the anchor's own collider.
+		Vector3 anchor = cp.transform.position;
+		float rope = RopeOf(cp);
+		guy.transform.position = new Vector3(0, 1, 0);
+		Host.Run(0.15f);
+		Assert.Equal(anchor, cp.transform.position);
+		Assert.Equal(rope, RopeOf(cp));
 
 		guy.transform.position = new Vector3(5, -4.5f, 0);
 		Host.Frame();

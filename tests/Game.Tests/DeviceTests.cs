@@ -111,7 +111,8 @@ public class DeviceTests : SceneTest
 		Assert.False(IsOn(generator));
 		Assert.True(cp);
 
-		ClickAt(OnCanvas(10, 8));
+		// Beside the old catch point, which holds its own collider.
+		ClickAt(OnCanvas(7, 4.9f));
 		Host.Run(0.3f);
 		Assert.True(IsOn(generator));
 		guy.RemoveCathPoint(guy.CatchPoints.Last.Value);

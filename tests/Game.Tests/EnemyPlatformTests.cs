@@ -89,6 +89,7 @@ public class EnemyPlatformTests : SceneTest
 		go.looper = loop;
 		go.position = new Vector3(1.05f, 3, 0);
 		disc.transform.position = new Vector3(1.05f, 0.05f, 0);
+		disc.transform.rotation = Quaternion.Euler(0, 0, 90);
 		driver.SetActive(true);
 		Assert.False(engine.enabled);
 		// Speed 2 at 60 frames a second: 0.0333 a step, so the 2.95 units end mid-step.
@@ -234,6 +235,20 @@ public class EnemyPlatformTests : SceneTest
 		Near(new Vector3(0.5f, 0.5f, 0), movers[0].transform.position, 0.15f);
 		Near(new Vector3(0.7f, 0, 0), movers[1].transform.position, 0.15f);
 		Near(new Vector3(1, 0.3f, 0), movers[2].transform.position, 0.15f);
+
+		// 0.18 a step: no step ends within 0.05 of (1, 0) but the one that lands on it.
+		fx_splineMove fast = Make("fast", typeof(Rigidbody), typeof(fx_splineMove)).GetComponent<fx_splineMove>();
+		fast.fxSpline = spline;
+		fast.timeRun = 9;
+		Vector3[] order = { Vector3.right, new Vector3(1, 1, 0), Vector3.zero, Vector3.right };
+		int met = 0;
+		for (int frame = 0; frame < 60 && met < order.Length; frame++)
+		{
+			Host.Frame();
+			if ((fast.transform.position - order[met]).magnitude < 0.001f)
+				met++;
+		}
+		Assert.Equal(order.Length, met);
 	}
 
 	[Fact]

@@ -165,6 +165,7 @@ public class LevelTests : SceneTest
 		Assert.Equal(shown, Host.drawn.Single(d => d.rect.y == 200).text);
 		Assert.Contains("0:20:00", Labels());
 		Assert.Contains(Host.drawn, d => d.image == clear.igAOn);
+		Assert.All(Host.drawn.Where(d => d.rect.y >= 150 || d.image == clear.igBg), d => Assert.Equal(1, d.color.a));
 		Host.Run(2);
 		Assert.True(exiter == null);
 	}

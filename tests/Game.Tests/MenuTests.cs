@@ -334,7 +334,7 @@ public class MenuTests : SceneTest
 
 	static GameObject SkinButton(int texNumber, Vector3 position)
 	{
-		GameObject button = Box("skin" + texNumber, position, Vector3.one);
+		GameObject button = Box("skin" + texNumber, position, Vector3.one, "Untagged", typeof(AudioSource));
 		foreach (string part in new[] { "lock", "selected", "unlocked" })
 			Child(button, part);
 		ButtonTextureChange change = button.AddComponent<ButtonTextureChange>();
@@ -359,9 +359,11 @@ public class MenuTests : SceneTest
 		GameObject open = SkinButton(2, new Vector3(2, 0, 0));
 		Host.Frame();
 		Assert.False(Shown(open, "lock"));
+		SoundCheck.SoundFlip();
 		MouseDownAt(new Vector3(2, 0, 0));
 		Host.Frame();
 		Assert.Equal(2, PlayerPrefs.GetInt(GuyTexture.PREF_GUY_USED_TEXTURE));
+		Assert.False(open.audio.isPlaying);
 		Assert.False(Shown(open, "selected"));
 		Host.Frame();
 		Assert.True(Shown(open, "selected"));
