@@ -7,9 +7,9 @@ public class AnimatorOffsetPlay : MonoBehaviour {
 	public float offsetTime = 2f;
 	
 	public void Start() {
-		// Отключим блок, дабы он не играл сразу же.
+		// Остановим анимацию, дабы она не играла сразу же.
 		if (animation && animation.playAutomatically) {
-			enabled = false;
+			animation.Stop();
 		}
 	}
 	

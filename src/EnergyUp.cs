@@ -42,7 +42,7 @@ public class EnergyUp : MonoBehaviour
 			if (dist < ray)
 			{
 				Vector3 move = toDir.normalized * (Time.deltaTime * SPEED_MOVE);
-				tme.Translate(move);
+				tme.Translate(move, Space.World);
 			}
 		}
 	}

@@ -109,8 +109,7 @@ public class FingerController : MonoBehaviour
 		{
 			Destroy(m_cuteLineRender);
 			
-			// The press ends only if release happens over the canvas; otherwise m_mousePress stays
-			// set and holding continues next frame.
+			// The press ends on release; only a release over the canvas acts on it.
 			if (Time.time - m_mousePress.pressTime > MOUSE_PRESS_TIME)
 			{
 				RaycastHit hit;
@@ -120,10 +119,10 @@ public class FingerController : MonoBehaviour
 					if (hit.collider.tag == Tags.canvas)
 					{
 						ControllUp(m_mousePress.hit.point, hit.point);
-						m_mousePress = null;
 					}
 				}
 			}
+			m_mousePress = null;
 		}
 	}
 

@@ -39,8 +39,8 @@ public class GuyJumper : MonoBehaviour {
 
 				string targetTag = hit.collider.tag;
 				bool isTrigger = hit.collider.isTrigger;
-				if ((targetTag == Tags.not_shoot_wall || targetTag == "Untagged") && isTrigger) continue;
-				arrayHit.AddFirst(hit);
+				if (!((targetTag == Tags.not_shoot_wall || targetTag == "Untagged") && isTrigger))
+					arrayHit.AddFirst(hit);
 			}
 			orient = Quaternion.AngleAxis(20, Vector3.forward) * orient;
 		}

@@ -64,8 +64,7 @@ public class fxMove : MonoBehaviour {
         }
         
 
-        Vector3 pos = transform.position;
-        transform.GetChild(2).rigidbody.MovePosition(pos + Vector3.Lerp(startTr, stopTr, r));
+        transform.GetChild(2).rigidbody.MovePosition(transform.TransformPoint(Vector3.Lerp(startTr, stopTr, r)));
 
 
 

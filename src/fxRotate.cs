@@ -62,7 +62,7 @@ public class fxRotate : MonoBehaviour
                     break;
                 }
 
-                Quaternion quat = Quaternion.Euler(this.rotationDirection);
+                Quaternion quat = Quaternion.AngleAxis(1.0f, this.rotationDirection);
                 rs = quat * rs;
 
                 this.angleBetwen += 1.0f;
@@ -129,10 +129,10 @@ public class fxRotate : MonoBehaviour
             // transform set directly.
             if (!rme.isKinematic)
             {
-                rme.MoveRotation(rotateStart * Quaternion.Euler(rotationDirection * angle));
+                rme.MoveRotation(Quaternion.AngleAxis(angle, rotationDirection) * rotateStart);
             } else
             {
-                tme.rotation = rotateStart * Quaternion.Euler(rotationDirection * angle);
+                tme.rotation = Quaternion.AngleAxis(angle, rotationDirection) * rotateStart;
             }
             
         }

@@ -44,6 +44,7 @@ namespace UnityEngine
 			get { return m_parent == null ? localPosition : m_parent.localToWorldMatrix.MultiplyPoint(localPosition); }
 			set { localPosition = m_parent == null ? value : m_parent.localToWorldMatrix.inverse.MultiplyPoint(value); }
 		}
+		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint(p); }
 		public Quaternion rotation
 		{
 			get { return m_parent == null ? localRotation : m_parent.rotation * localRotation; }

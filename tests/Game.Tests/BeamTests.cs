@@ -21,6 +21,18 @@ public class BeamTests : SceneTest
 		Assert.Equal(3, Config.maxLinesCount);
 		Assert.Same(guy.CatchPoints.First.Value.transform, Hand(guy, 1).beam);
 
+		// A press let go over a wall ends there: a later release on the canvas throws nothing.
+		MouseDownAt(OnCanvas(5, 0));
+		Host.Frame();
+		Vector3 wall = Host.ScreenOf(new Vector3(-8, 0, 0)), canvas = Host.ScreenOf(OnCanvas(5, 0));
+		Host.MouseUp(wall.x, wall.y);
+		Host.Frame();
+		Host.MouseDown(wall.x, wall.y);
+		Host.Frame();
+		Host.MouseUp(canvas.x, canvas.y);
+		Host.Frame();
+		Assert.Single(guy.CatchPoints);
+
 		ClickAt(OnCanvas(5, 0));
 		Assert.Equal(2, guy.CatchPoints.Count);
 		CatchPoint cp = guy.CatchPoints.Last.Value;

@@ -152,17 +152,26 @@ public class EnemyPlatformTests : SceneTest
 		move.isLinearMove = true;
 		fxMove eased = Track(Vector3.zero, new Vector3(4, 0, 0)).AddComponent<fxMove>();
 		eased.timeToMove = 0.5f;
+		GameObject turnedTrack = Track(Vector3.zero, new Vector3(4, 0, 0));
+		turnedTrack.transform.rotation = Quaternion.Euler(0, 0, 90);
+		fxMove turned = turnedTrack.AddComponent<fxMove>();
+		turned.timeToMove = 0.5f;
+		turned.stopTime = 0.5f;
+		turned.isLinearMove = true;
 		Transform platform = linear.transform.GetChild(2), easedPlatform = eased.transform.GetChild(2);
+		Transform turnedPlatform = turnedTrack.transform.GetChild(2);
 
 		Host.Run(0.5f);
 		Assert.True(easedPlatform.position.x < platform.position.x - 0.3f);
 		Host.Run(0.5f);
 		Near(new Vector3(2, 0, 0), platform.position, 0.1f);
+		Near(new Vector3(0, 2, 0), turnedPlatform.position, 0.1f);
 		Host.Run(0.8f);
 		Vector3 held = platform.position;
 		Assert.True(held.x > 3.5f);
 		Host.Run(0.4f);
 		Assert.Equal(held, platform.position);
+		Near(new Vector3(0, held.x, 0), turnedPlatform.position, 0.001f);
 		Host.Run(0.8f);
 		Assert.True(platform.position.x < held.x);
 	}
@@ -175,6 +184,11 @@ public class EnemyPlatformTests : SceneTest
 		swing.stopRotation = Vector3.up;
 		swing.timeToMove = 2;
 		swing.sleepTime = 0.5f;
+		fxRotate tilt = Make("tilt", typeof(Rigidbody)).AddComponent<fxRotate>();
+		tilt.startRotation = Vector3.right;
+		tilt.stopRotation = new Vector3(0, 1, 1);
+		tilt.timeToMove = 2;
+		tilt.sleepTime = 0.5f;
 		fxRotate free = Make("wheel", typeof(Rigidbody)).AddComponent<fxRotate>();
 		free.rigidbody.isKinematic = true;
 		free.moveBetweenVectors = false;
@@ -189,6 +203,7 @@ public class EnemyPlatformTests : SceneTest
 		Host.Run(0.6f);
 		Vector3 end = swing.transform.rotation * Vector3.up;
 		Near(Vector3.up, end, 0.1f);
+		Near(new Vector3(0, 0.707f, 0.707f), tilt.transform.rotation * Vector3.up, 0.1f);
 		Host.Run(0.3f);
 		Near(end, swing.transform.rotation * Vector3.up, 0.001f);
 	}
@@ -288,10 +303,15 @@ public class EnemyPlatformTests : SceneTest
 		GameObject fan = Make("fan blades", typeof(Animation));
 		fan.animation.playAutomatically = false;
 		fan.AddComponent<AnimatorOffsetPlay>();
+		GameObject auto = Make("auto blades", typeof(Animation), typeof(AnimatorOffsetPlay));
+		// The engine starts a clip that plays automatically by itself.
+		auto.animation.Play();
 		Host.Run(1.9f);
 		Assert.False(fan.animation.isPlaying);
+		Assert.False(auto.animation.isPlaying);
 		Host.Run(0.2f);
 		Assert.True(fan.animation.isPlaying);
+		Assert.True(auto.animation.isPlaying);
 		Assert.False(fan.GetComponent<AnimatorOffsetPlay>().enabled);
 	}
 

@@ -35,6 +35,7 @@ public class JumpCameraTests : SceneTest
 	public void JumpPushesFriendlyBodiesBackAndNeedsASurface()
 	{
 		Guy guy = FloatingGuy(Vector3.zero);
+		Level.Wall("mist", "Untagged", new Vector3(-0.7f, 0, 0), new Vector3(0.4f, 0.4f, 2)).collider.isTrigger = true;
 		RightRelease();
 		Assert.Equal(Vector3.zero, guy.rigidbody.velocity);
 		Assert.Equal(4, guy.GetComponent<GuyHits>().energy);

@@ -93,6 +93,7 @@ public class LevelTests : SceneTest
 		EnergyUp pickup = Object.FindObjectOfType(typeof(EnergyUp)) as EnergyUp;
 		pickup.energyCount = 3;
 		Hits.energy = 2;
+		pickup.transform.rotation = Quaternion.Euler(0, 0, 180);
 		Host.Run(0.1f);
 		Assert.True(pickup.transform.position.x > -4.5f);
 
