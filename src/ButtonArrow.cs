@@ -67,7 +67,7 @@ public class ButtonArrow : MonoBehaviour {
 			Camera caCom = GameObject.FindWithTag("MainCamera").GetComponent<Camera>();
 			Ray r = caCom.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit;
-			if (Physics.Raycast(r.origin, r.direction * ButtonSimple.RAY_DISTANCE, out hit)) {
+			if (Physics.Raycast(r.origin, r.direction, out hit, ButtonSimple.RAY_DISTANCE)) {
 				Collider col = hit.collider;
 				// Clicks are ignored while the mover is still travelling.
 				if (m_zoneMoverCom.IsStop && (col == m_arrowLeft.collider)){

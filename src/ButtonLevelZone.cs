@@ -52,7 +52,7 @@ public class ButtonLevelZone : MonoBehaviour {
 			Camera caCom = GameObject.FindWithTag("MainCamera").GetComponent<Camera>();
 			Ray r = caCom.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit;
-			if (Physics.Raycast(r.origin, r.direction * ButtonSimple.RAY_DISTANCE, out hit)) {
+			if (Physics.Raycast(r.origin, r.direction, out hit, ButtonSimple.RAY_DISTANCE)) {
 				if (hit.collider == collider){ // uraa, load level
 					// The delay lets the camera fade play before the scene changes.
 					Invoke( "startLevel", TIME_TO_LOAD);

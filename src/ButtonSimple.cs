@@ -22,7 +22,7 @@ public class ButtonSimple : MonoBehaviour {
 			Camera caCom = GameObject.FindWithTag("MainCamera").GetComponent<Camera>();
 			Ray r = caCom.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit;
-			if (Physics.Raycast(r.origin, r.direction * RAY_DISTANCE, out hit)) {
+			if (Physics.Raycast(r.origin, r.direction, out hit, RAY_DISTANCE)) {
 				if (hit.collider == collider){
 					StartCoroutine(Blink());
 					

@@ -54,7 +54,7 @@ public class ButtonTextureChange : MonoBehaviour
 				Camera camera = GameObject.FindWithTag("MainCamera").GetComponent<Camera> ();
 				Ray ray = camera.ScreenPointToRay (Input.mousePosition);
 				RaycastHit hit;
-				if (Physics.Raycast (ray.origin, ray.direction * ButtonSimple.RAY_DISTANCE, out hit) && hit.collider == collider) {
+				if (Physics.Raycast (ray.origin, ray.direction, out hit, ButtonSimple.RAY_DISTANCE) && hit.collider == collider) {
 					//audio clip
 					if (audio && SoundCheck.Enabled) {
 						audio.volume = SoundCheck.Volume;

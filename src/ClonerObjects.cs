@@ -9,6 +9,7 @@ public class ClonerObjects : MonoBehaviour
 	
 	public void OnEnable()
 	{
+		StopAllCoroutines();
 		StartCoroutine (Clone());
 	}
 	

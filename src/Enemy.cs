@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 public class Enemy : MonoBehaviour
 {
@@ -10,7 +11,7 @@ public class Enemy : MonoBehaviour
 	
 	public float fxTime = 2.0f;
 	
-	private CatchPoint m_cp;
+	private Queue<CatchPoint> m_cp = new Queue<CatchPoint>();
 	private GameObject m_fx;
 	
 	/// <summary>
@@ -19,7 +20,7 @@ public class Enemy : MonoBehaviour
 	/// </summary>
 	public void HitMe(CatchPoint c)
 	{
-		m_cp = c;
+		m_cp.Enqueue(c);
 		// m_fx is found in Start, so an enemy without an "fx" child plays no effect.
 		if(m_fx) {
 			StartCoroutine(StartFx());
@@ -55,9 +56,10 @@ public class Enemy : MonoBehaviour
 	
 	private void HitDestroy()
 	{
+		CatchPoint cp = m_cp.Dequeue();
 		GameObject guy = GameObject.FindWithTag (Tags.guy);
 		if(guy != null) {
-			guy.SendMessage("RemoveCathPoint", m_cp);
+			guy.SendMessage("RemoveCathPoint", cp);
 		}
 		
 		// Destroyed only when the count reaches exactly zero; starting at 0 it goes negative and

@@ -42,7 +42,7 @@ public class GuiJumpButton : GuiRoot
 		m_isCoroutine = true;
 		m_camera.ZoomIn();
 		yield return new WaitForSeconds(0.5f);
-		m_currImageButton = imageButtonIn;
+		m_currImageButton = imageButtonOut;
 		m_isCoroutine = false;
 	}
 
@@ -51,7 +51,7 @@ public class GuiJumpButton : GuiRoot
 		m_isCoroutine = true;
 		m_camera.ZoomOut();
 		yield return new WaitForSeconds(0.5f);
-		m_currImageButton = imageButtonOut;
+		m_currImageButton = imageButtonIn;
 		m_isCoroutine = false;
 	}
 

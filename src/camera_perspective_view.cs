@@ -182,8 +182,8 @@ public class camera_perspective_view : MonoBehaviour {
             float d = Input.GetAxis("Mouse ScrollWheel");
             //-----------------------
             Debug.DrawRay(Vector3.zero, Vector3.up * 10f * m_buttDirection, Color.yellow);
-            // Scroll down or the zoom-in button zooms in; button input replaces the wheel value
-            // and is consumed in one frame.
+            // Scroll down or the zoom-out button steps the camera back, after which the next
+            // direction is zoomIn; button input replaces the wheel value and is consumed in one frame.
             if (d < 0f || m_buttDirection < 0) {
                 d = m_buttDirection != 0 ? m_buttDirection : d;
                 //---------------------------

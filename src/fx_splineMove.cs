@@ -84,7 +84,7 @@ public class fx_splineMove : MonoBehaviour {
 				if (indexA == 0 && moveType == MoveType.open)
 				{
 					tme.position = paths[0];
-					rme.rotation = Quaternion.FromToRotation( Vector3.right, paths[indexA] - tme.position );
+					rme.rotation = Quaternion.FromToRotation( Vector3.right, paths[(indexA + 1) % paths.Length] - tme.position );
 					return;
 				}
 			}

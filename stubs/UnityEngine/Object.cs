@@ -210,6 +210,7 @@ namespace UnityEngine
 			Host.Step(co);
 			return co;
 		}
+		public void StopAllCoroutines() { Host.s_coroutines.RemoveAll(c => c.owner == this); }
 	}
 
 	/// <summary>Calls the life-cycle methods and messages by reflection, public or private.</summary>

@@ -98,15 +98,15 @@ public class JumpCameraTests : SceneTest
 		Host.Click(765, 385);
 		Assert.Equal(2, view.zoomCurrent);
 		Host.Run(0.6f);
-		Assert.Contains(Host.drawn, d => d.image == button.imageButtonIn);
+		Assert.Contains(Host.drawn, d => d.image == button.imageButtonOut);
 		Host.Click(765, 385);
 		Assert.Equal(3, view.zoomCurrent);
 		Host.Run(0.6f);
-		Assert.Contains(Host.drawn, d => d.image == button.imageButtonOut);
+		Assert.Contains(Host.drawn, d => d.image == button.imageButtonIn);
 
 		Host.Click(765, 445);
 		Assert.True(GameObject.FindWithTag(Tags.pause).GetComponent<PauseGUI>().IsVisible);
-		Assert.DoesNotContain(Host.drawn, d => d.image == button.imageButtonOut);
+		Assert.DoesNotContain(Host.drawn, d => d.image == button.imageButtonIn);
 	}
 
 	[Fact]
