@@ -22,9 +22,9 @@ public class BoxLaserKill : MonoBehaviour {
 		// Вычитает время и если таймер стал 0 убивает
 		if ((m_currentKillTime -= Time.deltaTime) <= 0){
 			if (explodeObject != null){ // если есть взрыв, то взорвать его.
-				GameObject goGo = Instantiate(explodeObject, transform.position, transform.rotation) as GameObject;
-				goGo.SetActive(true);
-        		Destroy(goGo,7);
+				GameObject explosion = Instantiate(explodeObject, transform.position, transform.rotation) as GameObject;
+				explosion.SetActive(true);
+        		Destroy(explosion,7);
 			}
 			Destroy(gameObject);
 		}else{

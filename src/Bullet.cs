@@ -119,10 +119,10 @@ public class Bullet : MonoBehaviour {
 			if ((ctag == Tags.guy) || (ctag == Tags.enemy_friendly) || (ctag == Tags.box_laser_kill)){
 				DestroyMe();
 			}else if (hitParticle != null){ // le particle
-				GameObject goGo = Instantiate(hitParticle, m_tme.position, Quaternion.identity) 
+				GameObject particle = Instantiate(hitParticle, m_tme.position, Quaternion.identity) 
 					as GameObject;
-				goGo.SetActive(true);
-				Destroy(goGo, 2);
+				particle.SetActive(true);
+				Destroy(particle, 2);
 			}
 			
 		}else{
@@ -142,9 +142,9 @@ public class Bullet : MonoBehaviour {
 		throwGate.SendMessage("Shot");
 		
 		if ((explode != null) && (m_tme != null)){
-			GameObject goGo = Instantiate(explode, m_tme.position, Quaternion.identity) as GameObject;
-			goGo.SetActive(true);
-			Destroy(goGo,2);
+			GameObject explosion = Instantiate(explode, m_tme.position, Quaternion.identity) as GameObject;
+			explosion.SetActive(true);
+			Destroy(explosion,2);
 		}
 		
 		m_isDestroy = true;

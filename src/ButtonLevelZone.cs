@@ -57,8 +57,8 @@ public class ButtonLevelZone : MonoBehaviour {
 					// The delay lets the camera fade play before the scene changes.
 					Invoke( "startLevel", TIME_TO_LOAD);
 					//Animation
-					GameObject guyGo = GameObject.FindWithTag("MainCamera");
-					guyGo.animation.Play("menu_fadeout");
+					GameObject cameraGo = GameObject.FindWithTag("MainCamera");
+					cameraGo.animation.Play("menu_fadeout");
 					
 					if (animation){ // Add mimoza animate
 						animation.Play();

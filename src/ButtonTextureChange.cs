@@ -26,12 +26,12 @@ public class ButtonTextureChange : MonoBehaviour
 		
 		// Each collected object stores 1 under its indexed key, so the sum equals zoneObjCount
 		// only when all are collected; zero count unlocks at once.
-		int a = 0;
+		int collected = 0;
 		for (int i=0; i<zoneObjCount; i++) {
-			a += PlayerPrefs.GetInt(string.Format (ObjPlusFinisher.PROP_NAME, zoneName, i), 0);
+			collected += PlayerPrefs.GetInt(string.Format (ObjPlusFinisher.PROP_NAME, zoneName, i), 0);
 		}
 		
-		if(a < zoneObjCount) {
+		if(collected < zoneObjCount) {
 			buttonLock ();
 			enabled = false;
 			return;

@@ -22,7 +22,7 @@ public class CameraDetailLevel : MonoBehaviour
 	{
 		Component[] c = GetComponents<Component>();
 		
-		bool PreferenceHalfDetails = PrefHightLowDetails;
+		bool highDetails = PrefHightLowDetails;
 		
 		string s;
 		for (int i = 0, maxInt = c.Length; i < maxInt; i++) {
@@ -35,7 +35,7 @@ public class CameraDetailLevel : MonoBehaviour
 				// Only MonoBehaviours can be listed; any other matching component makes the cast
 				// null and throws.
 				if(s == componentNames[j]) {
-					(c[i] as MonoBehaviour).enabled = PreferenceHalfDetails;
+					(c[i] as MonoBehaviour).enabled = highDetails;
 				}
 			}
 		}

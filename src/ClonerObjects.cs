@@ -20,9 +20,9 @@ public class ClonerObjects : MonoBehaviour
 	IEnumerator Clone()
 	{
 		do {
-			GameObject a = Instantiate(cloneObj, transform.position, transform.rotation) as GameObject;
-			a.SetActive(true);
-			Destroy(a, liveTime);
+			GameObject clone = Instantiate(cloneObj, transform.position, transform.rotation) as GameObject;
+			clone.SetActive(true);
+			Destroy(clone, liveTime);
 			yield return new WaitForSeconds(repeatTime);
 		} while (enabled);
 	}

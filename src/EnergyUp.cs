@@ -34,9 +34,9 @@ public class EnergyUp : MonoBehaviour
 	{
 		if (tguy != null)
 		{
-			Vector3 posguy = tme.position;
-			Vector3 posMe = tguy.position;
-			Vector3 toDir = posMe - posguy;
+			Vector3 posMe = tme.position;
+			Vector3 posGuy = tguy.position;
+			Vector3 toDir = posGuy - posMe;
 			float dist = toDir.magnitude;
 
 			if (dist < ray)

@@ -55,16 +55,16 @@ public class Fx_ColliView2 : MonoBehaviour
 			tmpSize.z = Mathf.Abs(tmpSize.z);
 			bc.size = tmpSize;
 			
-			Vector3 tmpVec3 = bc.center;
+			Vector3 center = bc.center;
 			Vector3 size = bc.size;
 			
 			// Builds a single quad on the box's positive-Z face, centred at bc.center; depth
 			// beyond that face is not drawn.
 			meshLocal.vertices = new Vector3[4] {
-				new Vector3(  0.5f * size.x + tmpVec3.x, -0.5f * size.y + tmpVec3.y,  0.5f * size.z + tmpVec3.z),
-				new Vector3(  0.5f * size.x + tmpVec3.x,  0.5f * size.y + tmpVec3.y,  0.5f * size.z + tmpVec3.z),
-				new Vector3( -0.5f * size.x + tmpVec3.x, -0.5f * size.y + tmpVec3.y,  0.5f * size.z + tmpVec3.z),
-				new Vector3( -0.5f * size.x + tmpVec3.x,  0.5f * size.y + tmpVec3.y,  0.5f * size.z + tmpVec3.z)
+				new Vector3(  0.5f * size.x + center.x, -0.5f * size.y + center.y,  0.5f * size.z + center.z),
+				new Vector3(  0.5f * size.x + center.x,  0.5f * size.y + center.y,  0.5f * size.z + center.z),
+				new Vector3( -0.5f * size.x + center.x, -0.5f * size.y + center.y,  0.5f * size.z + center.z),
+				new Vector3( -0.5f * size.x + center.x,  0.5f * size.y + center.y,  0.5f * size.z + center.z)
 			};
 			
 			// Two triangles share vertices 1 and 2, covering the quad with a consistent winding.

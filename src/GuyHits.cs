@@ -136,17 +136,17 @@ public class GuyHits : MonoBehaviour {
 		SendMessage("DestroyCathPoints");
 		GameObject.FindWithTag(Tags.pause).SendMessage("LockPause");
 		
-		GameObject obj1 = Instantiate(explose, transform.position + Vector3.back, transform.rotation ) as GameObject;
-		obj1.SetActive(true);
-		Destroy(obj1, 2);
+		GameObject explosion = Instantiate(explose, transform.position + Vector3.back, transform.rotation ) as GameObject;
+		explosion.SetActive(true);
+		Destroy(explosion, 2);
 		
 		// The parts holder outlives the guy and drives the debris and the fade, and it is removed
 		// after 3 s.
-		GameObject partsS = new GameObject("parts [instance]", typeof(GuyParts));
-		partsS.transform.position = transform.position;
-		partsS.transform.rotation = transform.rotation;
+		GameObject partsHolder = new GameObject("parts [instance]", typeof(GuyParts));
+		partsHolder.transform.position = transform.position;
+		partsHolder.transform.rotation = transform.rotation;
 		
-		GuyParts parts = partsS.GetComponent<GuyParts>();
+		GuyParts parts = partsHolder.GetComponent<GuyParts>();
 		
 		// Explosion origin is set half a unit back from the hit point along the hit direction, so
 		// debris flies away from the impact.
@@ -154,7 +154,7 @@ public class GuyHits : MonoBehaviour {
 		parts.explodeParts = explodeParts;
 		
 		
-		Destroy(partsS, 3);
+		Destroy(partsHolder, 3);
 		Destroy(gameObject);
 		
 		

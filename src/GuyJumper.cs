@@ -47,18 +47,18 @@ public class GuyJumper : MonoBehaviour {
 		
 		if (arrayHit.Count > 0) {
 			// Jump point and normal are averaged from the first and last recorded hits only.
-			Vector3 ondefinedVertor = Vector3.Lerp(arrayHit.First.Value.point, arrayHit.Last.Value.point, 0.5f);
+			Vector3 jumpPoint = Vector3.Lerp(arrayHit.First.Value.point, arrayHit.Last.Value.point, 0.5f);
 			Vector3 normal = Vector3.Lerp(arrayHit.First.Value.normal, arrayHit.Last.Value.normal, 0.5f);
-			Jump(ondefinedVertor, normal);
+			Jump(jumpPoint, normal);
 			ReactionForce(arrayHit);
 		}
 	}
 	
-	private void Jump(Vector3 a, Vector3 b) {
+	private void Jump(Vector3 point, Vector3 normal) {
 		Transform guy = transform.parent;
 		
 		if (guy != null) {
-			guy.rigidbody.AddForceAtPosition(b*FORCE_POWER, a, ForceMode.Impulse);
+			guy.rigidbody.AddForceAtPosition(normal*FORCE_POWER, point, ForceMode.Impulse);
 			// Each jump costs one energy.
 			guy.SendMessage("TakeEnery",1, SendMessageOptions.DontRequireReceiver);
 		}

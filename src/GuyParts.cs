@@ -16,16 +16,16 @@ public class GuyParts : MonoBehaviour {
 		
 		Transform t = body.transform;
 		
-		Rigidbody one = null;
+		Rigidbody partBody = null;
 
 		// Reparenting each child to null shrinks the child count, so this loop drains the children
 		// one at a time.
 		while(t.GetChildCount() > 0) {
-			Transform o = t.GetChild(0);
-			one = o.rigidbody;
-			one.isKinematic = false;
-			one.AddExplosionForce(2000 * Random.Range(0.9f, 1.2f), positionOfExplodeParts,1.5f);
-			o.parent = null;
+			Transform part = t.GetChild(0);
+			partBody = part.rigidbody;
+			partBody.isKinematic = false;
+			partBody.AddExplosionForce(2000 * Random.Range(0.9f, 1.2f), positionOfExplodeParts,1.5f);
+			part.parent = null;
 		}
 		
 	}

@@ -9,9 +9,9 @@ public class KillTrigger : MonoBehaviour {
 		// The flag limits one trigger to a single kill and fade, even if more guy contacts arrive.
 		if (c.tag == Tags.guy && !m_killMe) {
 			if (particles != null && c.gameObject != null) {
-				GameObject pt1 = Instantiate(particles, c.transform.position, Quaternion.identity) as GameObject;
-				pt1.SetActive(true);
-				Destroy(pt1, 7);
+				GameObject effect = Instantiate(particles, c.transform.position, Quaternion.identity) as GameObject;
+				effect.SetActive(true);
+				Destroy(effect, 7);
 				m_killMe = true;
 				
 				c.gameObject.SendMessage("DestroyMe");

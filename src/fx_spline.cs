@@ -43,8 +43,8 @@ public class fx_spline : MonoBehaviour {
 	// --------------------------------------------------------------------------
 	
 	public void CreateSpline(){
-		Transform[] nnn 	= GetTransforms();
-		if (nnn.Length < 2) return;
+		Transform[] markers 	= GetTransforms();
+		if (markers.Length < 2) return;
 		
 		GameObject ndRoot 	= new GameObject( SPLINES_BOX );
 		ndRoot.transform.parent 	= transform;
@@ -54,15 +54,15 @@ public class fx_spline : MonoBehaviour {
 		// Closed paths split the duration over N segments, including the wrap back to the first
 		// marker. Open paths split it over N-1. For example, 4 markers and 10 seconds give 2.5 s
 		// closed or 3.33 s open.
-		float _dt 		= autoClose ? (duration / nnn.Length) : (duration / (nnn.Length - 1));
-		for (int i = 0;i < nnn.Length;i ++) {
-			_nodes.Add( new SplineNode( nnn[i].position, nnn[i].rotation, _dt*i, new Vector2(0,1) ) );
+		float _dt 		= autoClose ? (duration / markers.Length) : (duration / (markers.Length - 1));
+		for (int i = 0;i < markers.Length;i ++) {
+			_nodes.Add( new SplineNode( markers[i].position, markers[i].rotation, _dt*i, new Vector2(0,1) ) );
 		}
 		
 		// A copy of the first node is appended at time _dt*N, so the curve always returns to the
 		// start, even when open.
 		_nodes.Add( new SplineNode(_nodes[0]) );
-		_nodes[_nodes.Count - 1].time = _dt * nnn.Length;
+		_nodes[_nodes.Count - 1].time = _dt * markers.Length;
 		
 		// Each Catmull-Rom segment needs a neighbour on both sides. Phantom end nodes are mirrored
 		// from the first and last segment directions to supply them.
@@ -119,17 +119,17 @@ public class fx_spline : MonoBehaviour {
 		}
 		
 		// Before Create Spline
-		Transform[] nnn 	= GetTransforms();
-		if (nnn.Length < 2) return;
+		Transform[] markers 	= GetTransforms();
+		if (markers.Length < 2) return;
 
 		List<SplineNode> _nodes 	= new List<SplineNode>();
-		float _dt 		= autoClose ? (duration / nnn.Length) : (duration / (nnn.Length - 1));
-		for (int i = 0;i < nnn.Length;i ++) {
-			_nodes.Add( new SplineNode( nnn[i].position, nnn[i].rotation, _dt*i, new Vector2(0,1) ) );
+		float _dt 		= autoClose ? (duration / markers.Length) : (duration / (markers.Length - 1));
+		for (int i = 0;i < markers.Length;i ++) {
+			_nodes.Add( new SplineNode( markers[i].position, markers[i].rotation, _dt*i, new Vector2(0,1) ) );
 		}
 		
 		_nodes.Add( new SplineNode(_nodes[0]) );
-		_nodes[_nodes.Count - 1].time = _dt * (nnn.Length);
+		_nodes[_nodes.Count - 1].time = _dt * (markers.Length);
 		
 		Vector3 vs = (_nodes[1].point - _nodes[0].point).normalized;
 		Vector3 ve = (_nodes[_nodes.Count-2].point - _nodes[_nodes.Count-1].point).normalized;
@@ -148,7 +148,7 @@ public class fx_spline : MonoBehaviour {
 		float tAdd;
 		Vector3 vAdd;
 		// The preview starts at the first marker because sampling skips t=0.
-		Vector3 lastPoint 	= nnn[0].position;
+		Vector3 lastPoint 	= markers[0].position;
 		for (int i = 1;i <= density;i++) {
 			tAdd 	= i * duration / density;
 			vAdd 	= GetHermiteAtTime( _nodes , tAdd );
@@ -163,7 +163,7 @@ public class fx_spline : MonoBehaviour {
 		
 		// draw indicates
 		Gizmos.color = Color.blue;
-		foreach (Transform o in nnn) {
+		foreach (Transform o in markers) {
 			Gizmos.DrawSphere( o.position, 0.07f );
 		}
 		
