@@ -178,9 +178,6 @@ public class CatchPoint : MonoBehaviour
 		
 		Transform parent = m_tme.parent;
 		
-		bool alpha = false;
-		bool beta = false;
-		
 		// Staying closer than 1.5 units for over 1.15 seconds releases the beam.
 		if(distIn < 1.5f) {
 			m_beamSmollDistanceTime += Time.deltaTime;
@@ -194,20 +191,19 @@ public class CatchPoint : MonoBehaviour
 			m_beamSmollDistanceTime = 0.0f;
 		}
 		
-		float m_beamDistanceInt = m_beamDistance;
 		// Breaks once stretched more than TO_LONG_RAY past the beam range, e.g. range 10 breaks
 		// beyond 11.5.
-		if(distIn - m_beamDistanceInt > TO_LONG_RAY) {
+		if(distIn - m_beamDistance > TO_LONG_RAY) {
 			GameObject.FindWithTag (Tags.guy).SendMessage ("RemoveCathPoint", this);
 			return;
 		}
 		
 		// Within the last 2 units of range the line fades from white toward red; with range 10 at
 		// distance 9 the blend is 1*1.2/4 = 0.3.
-		if(distIn > m_beamDistanceInt - 2.0f) {
-			float val = m_beamDistanceInt - 2.0f;
+		if(distIn > m_beamDistance - 2.0f) {
+			float val = m_beamDistance - 2.0f;
 			float sc = distIn - val;
-			Color lerpColor = Color.Lerp(Color.white, COLOR, sc * 1.2f / (m_beamDistanceInt + 2.0f - val));
+			Color lerpColor = Color.Lerp(Color.white, COLOR, sc * 1.2f / (m_beamDistance + 2.0f - val));
 			
 			if(m_lineR != null) {
 				m_lineR.SetColors(lerpColor, lerpColor);
@@ -231,7 +227,6 @@ public class CatchPoint : MonoBehaviour
 		if(parent != null) {
 			Rigidbody rigid = parent.rigidbody;
 			if(rigid != null) {
-				alpha = true;
 				rigid.AddForce((parent.position - m_tme.position).normalized * 6.0f);
 			}
 		}
@@ -240,7 +235,6 @@ public class CatchPoint : MonoBehaviour
 		// stretched.
 		if(m_dock != null && m_dock.fJoint != null) {
 			Vector3 vect = (m_tobject.position - m_tme.position).normalized * 35.0f;
-			beta = true;
 			
 			if(distIn > m_distance * 0.8f) {
 				m_dock.fJoint.connectedBody.AddForceAtPosition(vect, m_tme.position, ForceMode.Force);

@@ -72,7 +72,7 @@ public class Enemy : MonoBehaviour
 				Destroy(burn, 2.0f);
 			}
 			
-			Destroy (transform.gameObject);
+			Destroy (gameObject);
 		}
 	}
 	

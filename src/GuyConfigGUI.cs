@@ -66,7 +66,7 @@ public class GuyConfigGUI : MonoBehaviour {
 	{
 		if (guyExiter != null) {
 			guyExiter.transform.position = position;
-			guyExiter.gameObject.SetActive(true);
+			guyExiter.SetActive(true);
 		 	guyExiter.GetComponent<GuyExiter>().enabled = true;
 		}
 	}

@@ -39,7 +39,7 @@ public class GuyHands : MonoBehaviour {
 			if (beam.gameObject.activeInHierarchy) {
 				Vector3 relat = beam.position - m_tme.position;
 				// Turns the hand's local left axis toward the beam it holds.
-				m_tme.rotation = Quaternion.FromToRotation(Quaternion.identity * Vector3.left , relat);
+				m_tme.rotation = Quaternion.FromToRotation(Vector3.left , relat);
 				m_lastDir = m_tme.rotation;				
 				m_stepToBoll = 0;
 			} else {
@@ -53,7 +53,7 @@ public class GuyHands : MonoBehaviour {
 			Vector3 relat = tboll.position - m_tme.position;
 			// Eases from the last held direction toward the ball; the step rises by 2 per second,
 			// so the turn takes about 0.5 s. The step can go a little past 1.
-			m_tme.rotation = Quaternion.Lerp(m_lastDir , Quaternion.FromToRotation(Quaternion.identity * Vector3.left , relat), m_stepToBoll);
+			m_tme.rotation = Quaternion.Lerp(m_lastDir , Quaternion.FromToRotation(Vector3.left , relat), m_stepToBoll);
 			
 			if (m_stepToBoll < 1) {
 				m_stepToBoll += Time.deltaTime * 2;

@@ -31,11 +31,6 @@ public class LoopMove : MonoBehaviour {
 			ede.enabled = false;
 		}
 		
-		Vector3 distVector = (posEnd - posStart).normalized;
-		Vector3 me = transform.position - posStart;
-		
-		Vector3 project = Vector3.Project(me, distVector);
-		float percent = project.magnitude / (posEnd - posStart).magnitude;
 		// 180 degrees sets the cosine factor to 0, so the loop starts at posStart.
 		m_degre = 180;
 		

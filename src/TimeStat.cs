@@ -43,7 +43,7 @@ public class TimeStat : GuiRoot
     public void OnGUI()
     {
         // The GUI is laid out for an 800-pixel-wide screen and scaled uniformly to the real width.
-        float scale = (float)Screen.width / 800.0f;
+        float scale = Screen.width / 800.0f;
         GUI.skin = this.skin;
         GUI.depth = 14;
         GUI.matrix = Matrix4x4.Scale(new Vector3(scale, scale, 1));

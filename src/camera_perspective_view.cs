@@ -105,7 +105,7 @@ public class camera_perspective_view : MonoBehaviour {
             step++;
         }
 
-        float t = (float)zoomCurrent / (float)zoomSteps;
+        float t = (float)zoomCurrent / zoomSteps;
         Color c = Color.yellow;
         c.a = 0.35f;
         Gizmos.color = c;
@@ -173,7 +173,7 @@ public class camera_perspective_view : MonoBehaviour {
         ///-------------------------------------------------------
         m_lastMoveScale = m_cameraMain.position - m_cameraFirstPosition;
         m_lastMoveScale.z = 0f;
-        m_lastMoveScale = m_lastMoveScale * (1f - (float)zoomCurrent / (float)zoomSteps);
+        m_lastMoveScale = m_lastMoveScale * (1f - (float)zoomCurrent / zoomSteps);
     }
 
     //---------------------------------
