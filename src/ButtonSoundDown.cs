@@ -13,7 +13,7 @@ public class ButtonSoundDown : ButtonSimple {
 		m_view = transform.parent.FindChild("volume view").gameObject;
 		m_view.SendMessage("SetViews", SoundCheck.Volume);
 		eventAction += () => { // Add action
-			m_view.SendMessage("SetViews", SoundCheck.AddVolume(-0.1f));
+			m_view.SendMessage("SetViews", SoundCheck.AddVolume(-MusicChceck.VOLUME_CHANGE_STEEP));
 		};
 	}
 }
